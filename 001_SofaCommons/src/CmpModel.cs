@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
+using Sofa.Component;
 
 namespace Sofa.Commons
 {

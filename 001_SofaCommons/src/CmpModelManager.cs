@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Deployment.Application;
 using log4net;
 using System.Reflection;
+using Sofa.Component;
 
 namespace Sofa.Commons
 {

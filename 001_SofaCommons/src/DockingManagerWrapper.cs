@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using System.Text;
+using Sofa.Component;
 
 namespace Sofa.Commons
 {
@@ -350,9 +351,8 @@ namespace Sofa.Commons
                     Log.Info(String.Format("BEGIN: Check for updates for application '{0}'.", productName));
                     success = containerPresenter.sofaContainer.CheckUpdateForApplication(cmpModel);
                     Log.Info(String.Format("END: Check for updates for application '{0}'.", productName));
-                    CmpModelManager.Instance.LoadData();
-                    CmpModelBase differentProduct = CmpModelManager.Instance.CmpList.Find(c => c.ProductName == Helpers.cleanUpString(productName));
-                    productName = "";
+                    Sofa.Component.CmpModelManager.Instance.LoadData();
+                    CmpModelBase differentProduct = Sofa.Component.CmpModelManager.Instance.tmpCmpList.Find(c => c.ProductName == Helpers.cleanUpString(productName));
                     if (differentProduct != null)
                     {
                         cmpModel.LoadDataFromCmpModel(differentProduct);
@@ -361,6 +361,7 @@ namespace Sofa.Commons
                     else
                     {
                         Log.Error(String.Format("Reloading application '{0}' after update: The application is no longer in the list (Update is a deletion of SofaContainer filtering modified).", productName));
+                        productName = "";
                     }
                     containerPresenter.sofaContainer.CloseCheckApplication();
                 }

@@ -2,13 +2,14 @@ using System;
 using log4net;
 using log4net.Config;
 using System.Windows;
+using Sofa.Commons;
 
 namespace Sofa.Component
 {
   /// <summary>
   /// Represent a CmpModel Object.
   /// </summary>
-  internal class CmpModelBase
+  public class CmpModelBase
   {
     /// <summary>
     /// BackingField for the Id.

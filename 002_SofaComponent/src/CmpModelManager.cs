@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Deployment.Application;
 using System.Xml;
+using Sofa.Commons;
 namespace Sofa.Component
 {
   /// <summary>
@@ -45,14 +46,14 @@ namespace Sofa.Component
     /// <summary>
     /// String that represent the location of the Application folder.
     /// </summary>
-    private static string s_AppPath
+    internal static string s_AppPath
     {
       get
       {
         if (ApplicationDeployment.IsNetworkDeployed)
           return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Sofa");
         else
-          return Path.Combine(ComponentParameter.DebugDirectoryLocation, "Sofa");
+          return Path.Combine(ContainerParameter.DebugDirectoryLocation, "Sofa");
       }
     }
     /// <summary>

@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Deployment.Application;
 using System.Xml;
+using Sofa.Commons;
 
 
 namespace Sofa.Component
@@ -56,7 +57,7 @@ namespace Sofa.Component
                 if (ApplicationDeployment.IsNetworkDeployed)
                     return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Sofa");
                 else
-                    return Path.Combine(ComponentParameter.DebugDirectoryLocation, "Sofa");
+                    return Path.Combine(ContainerParameter.DebugDirectoryLocation, "Sofa");
             }
         }
         /// <summary>
@@ -185,10 +186,10 @@ namespace Sofa.Component
                 if (ContainerName == "") _MenuItemFilteredList.Add(menu);
                 else
                 {
-                    // Single throws unless exactly one loaded component has an Id equal to the
-                    // item's ApplicationName. The component list must therefore be loaded before
-                    // filtering.
-                    CmpModelBase CmpModelBaseMenu = CmpModelManager.Instance.tmpCmpList.Single(c => c.Id == menu.ApplicationName);
+                    // Single throws unless exactly one loaded component has the ProductName that
+                    // CreateMenuItem stored as the item's ApplicationName. The component list must
+                    // therefore be loaded before filtering.
+                    CmpModelBase CmpModelBaseMenu = CmpModelManager.Instance.tmpCmpList.Single(c => c.ProductName == menu.ApplicationName);
                     // This is a substring test. A container name of "Main" also matches a target
                     // of "MainWindow".
                     if (CmpModelBaseMenu.TargetContainerName.IndexOf(ContainerName) != -1)

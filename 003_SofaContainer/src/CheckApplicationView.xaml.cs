@@ -29,18 +29,18 @@ namespace Sofa.Container
         }
     }
     
-    public partial class CheckApplicationView : UserControl
+    public partial class CheckApplicationView : UserControl, ICheckApplicationView
     {
         private static readonly log4net.ILog Log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-        private ComponentChecker componentChecker;
+        private CheckComponentPresenter componentChecker;
         
         public CheckApplicationView()
         {
             InitializeComponent();
             // Created after InitializeComponent, so logString and msgBox are already assigned when
             // the checker is given this view.
-            componentChecker = new ComponentChecker(this);
+            componentChecker = new CheckComponentPresenter(this);
         }
 
         /// <param name="cmp">CmpModel to check before execution</param>
@@ -52,7 +52,7 @@ namespace Sofa.Container
         /// Create a new OkCancelUpdate component
         /// </summary>
         /// <returns>UserControl of type OkCancelUpdate</returns>
-        public OKCancelUpdate NewOKCancelUpdate()
+        public IOKCancelUpdate NewOKCancelUpdate()
         {
             return new OKCancelUpdate();
         }
@@ -61,7 +61,7 @@ namespace Sofa.Container
         /// </summary>
         /// <param name="text">Text of the message</param>
         /// <returns>UserControl of type OKModalWindow</returns>
-        public OKModalWindow NewOKModalWindow(string text)
+        public IOKModalWindow NewOKModalWindow(string text)
         {
             return new OKModalWindow(text);
         }
@@ -76,6 +76,14 @@ namespace Sofa.Container
         public void RefreshView()
         {
             this.Refresh();
+        }
+
+        /// <summary>
+        /// The storyboard that hides this view.
+        /// </summary>
+        public System.Windows.Media.Animation.Storyboard HideRunAppAndLog
+        {
+            get { return (System.Windows.Media.Animation.Storyboard)Resources["HideRunAppAndLog"]; }
         }
     }
 }

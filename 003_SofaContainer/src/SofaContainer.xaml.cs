@@ -26,6 +26,8 @@ namespace Sofa.Container
 
         private CheckApplicationView checkApplicationView;
 
+        private readonly string guid = Guid.NewGuid().ToString();
+
         public SofaContainer()
         {
             // The presenter must exist before Content is set, because Content reads its
@@ -79,6 +81,11 @@ namespace Sofa.Container
         public string GetName()
         {
             return ContainerParameter.ContainerName;
+        }
+
+        public string GetGuid()
+        {
+            return guid;
         }
 
         public RoutedEvent GetSofaCommonEvent()
@@ -151,10 +158,12 @@ namespace Sofa.Container
         {
             // Each check builds a new view and replaces the field. CloseCheckApplication therefore
             // only affects the most recent view.
+            if (checkApplicationView != null) this.RemoveVisualChild(checkApplicationView);
             checkApplicationView = new CheckApplicationView();
             // Added as a visual child rather than as Content, so the DockingManager stays the
             // content.
             this.AddVisualChild(checkApplicationView);
+            this.InvalidateArrange();
             
             return checkApplicationView.CheckComponent(cmp);
         }
@@ -166,6 +175,24 @@ namespace Sofa.Container
             // If the storyboard is not found, nothing is animated and the view stays as it is.
             if (bus != null)
                 checkApplicationView.BeginStoryboard(bus);            
+        }
+
+        // The check view is a visual child beside the content: counted and arranged over it.
+        protected override int VisualChildrenCount
+        {
+            get { return base.VisualChildrenCount + ((checkApplicationView != null) ? 1 : 0); }
+        }
+
+        protected override System.Windows.Media.Visual GetVisualChild(int index)
+        {
+            return (index < base.VisualChildrenCount) ? base.GetVisualChild(index) : checkApplicationView;
+        }
+
+        protected override Size ArrangeOverride(Size arrangeBounds)
+        {
+            Size size = base.ArrangeOverride(arrangeBounds);
+            if (checkApplicationView != null) checkApplicationView.Arrange(new Rect(arrangeBounds));
+            return size;
         }
         #endregion
 

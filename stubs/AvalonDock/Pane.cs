@@ -3,6 +3,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace AvalonDock
 {
@@ -11,6 +12,12 @@ namespace AvalonDock
     /// </summary>
     public class Pane : TabControl
     {
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            // Ctrl+Tab is left to the host of the layout, as in a docking layout.
+            if (e.Key == Key.Tab && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control) return;
+            base.OnKeyDown(e);
+        }
     }
 
     public class DocumentPane : Pane
