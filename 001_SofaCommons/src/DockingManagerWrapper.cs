@@ -43,6 +43,7 @@ namespace Sofa.Commons
         /// </summary>
         internal Perspective currentPerspective = new Perspective("", null);
         private string restorePerspectiveName = null;
+        private bool restoreCreateNewItems = false;
         private string restoreFinalPerspectiveName = "";
 
         /// <summary>
@@ -519,20 +520,9 @@ namespace Sofa.Commons
             // rename requested by NewPerspective, if there is one.
             if (restorePerspectiveName != null)
             {
-                LoadPerspective(restorePerspectiveName);
+                LoadPerspective(restorePerspectiveName, restoreCreateNewItems);
 
-                if (restoreFinalPerspectiveName != "")
-                {
-                    foreach (SofaComponent sofaComponent in sofaComponentList)
-                    {
-                        if (sofaComponent.PerspectiveName != null && sofaComponent.PerspectiveName == currentPerspective.Name)
-                        {
-                            sofaComponent.PerspectiveName = restoreFinalPerspectiveName;
-                        }
-                    }
-
-                    currentPerspective.Name = restoreFinalPerspectiveName;
-                }
+                if (restoreFinalPerspectiveName != "") RenameRestoredPerspective();
 
                 restorePerspectiveName = null;
                 restoreFinalPerspectiveName = "";
@@ -584,6 +574,7 @@ namespace Sofa.Commons
             if (!this.DockingManager.IsControlLoaded)
             {
                 restorePerspectiveName = perspectiveName;
+                restoreCreateNewItems = createNewItems;
                 currentPerspective = new Perspective(perspectiveName, containerPresenter);
                 return currentPerspective;
             }
@@ -722,12 +713,33 @@ namespace Sofa.Commons
             // createNewItems is true, so stored GUIDs are ignored and every component in the
             // template opens as a new instance.
             currentPerspective = LoadPerspective(templateName, true);
-            currentPerspective.Name = perspectiveName;
-            // If the load above was deferred, DockingManagerLoaded restores the layout under the
-            // template name and then renames the perspective and its components to this name.
             restoreFinalPerspectiveName = perspectiveName;
+            // If the load above ran, the components it docked take this name now. If it was
+            // deferred, DockingManagerLoaded restores the layout under the template name, with new
+            // instances, and then renames the perspective and those components to this name.
+            if (this.DockingManager.IsControlLoaded) RenameRestoredPerspective();
+            currentPerspective.Name = perspectiveName;
 
             return currentPerspective;
+        }
+
+        /// <summary>
+        /// Gives the perspective just restored, and the components it docked, the name that
+        /// NewPerspective asked for. Instances of the template opened before, no longer docked,
+        /// keep the template's name.
+        /// </summary>
+        private void RenameRestoredPerspective()
+        {
+            foreach (SofaComponent sofaComponent in sofaComponentList)
+            {
+                if (sofaComponent.PerspectiveName != null && sofaComponent.PerspectiveName == currentPerspective.Name && DockingManager.DockableContents.Contains(sofaComponent.DockableContent))
+                {
+                    sofaComponent.PerspectiveName = restoreFinalPerspectiveName;
+                }
+            }
+
+            currentPerspective.Name = restoreFinalPerspectiveName;
+            restoreFinalPerspectiveName = "";
         }
 
 
