@@ -52,6 +52,9 @@ namespace Sofa.Example
             // Until the container is loaded, a saved layout and the opening wait for it.
             SofaContainer.LoadPerspective("Default");
             SofaMenu.AddMenuItems(SofaContainer.RetrieveSofaMenuItems());
+            // One item of the example's own, on the menu bar: Id, ParentId, SortOrder, Label,
+            // CommandParameter, then the application that a click opens.
+            SofaMenu.AddMenuItems(new[] { new[] { "Hello", "", "0", "Hello", "", "Hello" } });
             SofaContainer.OpenComponent("Hello");
         }
 
