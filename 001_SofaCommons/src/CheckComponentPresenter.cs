@@ -67,8 +67,9 @@ namespace Sofa.Commons
                 Log.Debug(string.Format("BEGIN: Application '{0}' was updated: Module verification starting", cmpModelExt.ProductName));
 
                 // After an update the application is launched again and its second report is read.
-                // The launch result and that report are ignored.
-                RunComponent(cmpModelExt);
+                // A failed relaunch returns false, as a failed first launch does; the report is
+                // ignored.
+                if (!RunComponent(cmpModelExt)) return false;
                 indata = PipeServer.Instance.ListenTo(checkApplicationView);
                 PipeServer.Instance.ClosePipe();
                 Log.Debug(string.Format("END: Application '{0}' was updated: Module verification successful", cmpModelExt.ProductName));
@@ -100,6 +101,10 @@ namespace Sofa.Commons
                 // A launch failure offers to delete the registration before reporting false.
                 Utils.AskForApplicationDeletion(cmpModelExt.ProductName);
                 return false;
+            }
+            finally
+            {
+                process.Dispose();
             }
             return true;
         }

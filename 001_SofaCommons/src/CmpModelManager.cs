@@ -154,13 +154,13 @@ namespace Sofa.Commons
 
 		public void DeleteApp(string productName)
 		{
-			// Single throws unless exactly one entry matches the cleaned-up name, while the file
-			// is matched on the raw productName.
+			// Single throws unless exactly one entry matches the cleaned-up name; the file is
+			// matched on the same name.
 			CmpList.Remove(CmpList.Single(c => c.ProductName == Helpers.cleanUpString(productName)));
 
 			if (s_AppFile != null)
 			{
-				IEnumerable<XElement> cmps = m_CmpFile.Descendants("Component").Where(cmp => cmp.Attribute("ProductName").Value == productName);
+				IEnumerable<XElement> cmps = m_CmpFile.Descendants("Component").Where(cmp => cmp.Attribute("ProductName").Value == Helpers.cleanUpString(productName));
 				cmps.Remove();
 
 				m_CmpFile.Save(s_AppFile);

@@ -105,7 +105,7 @@ namespace Sofa.Commons
                             break;
                         }
                     }
-
+                    if (docAdded) break;
                 }
             }
 
@@ -691,6 +691,8 @@ namespace Sofa.Commons
                 catch (Exception e)
                 {
                     Log.Error(String.Format("Error while deserializing file '{0}'.\r\nError message is '{1}'.\r\nInnexException message is '{2}'.", perspectiveFileName, e.Message, (e.InnerException != null) ? e.InnerException.Message : "''"));
+                    stream.Close();
+                    containerPresenter.NotCurrentlyLoadingPerspective = true;
                     throw e;
                 }
 

@@ -194,7 +194,7 @@ namespace Sofa.Commons
         public bool CheckApplication(CmpModel cmp)
         {
             // Blocks while the update check talks to the launched application over the pipe.
-            return this.container.CheckApplication(cmp);
+            return this.container.CheckUpdateForApplication(cmp);
         }
 
         public void CloseCheckApplication()

@@ -71,10 +71,11 @@ namespace Sofa.Commons
                     }
                     else
                     {
-                        // Messages look like "LEVEL;text" or "LEVEL:text". A line with no
-                        // separator throws IndexOutOfRangeException on content[1].
-                        String[] content = indata.Split(';', ':');
-                        if (content[1] != "")
+                        // Messages look like "LEVEL;text" or "LEVEL:text". Only the first
+                        // separator splits, so the text keeps its own colons; a line with no
+                        // separator is skipped.
+                        String[] content = indata.Split(new[] { ';', ':' }, 2);
+                        if (content.Length > 1 && content[1] != "")
                         {
                             if (content[0] == "ERROR")
                             {

@@ -53,6 +53,8 @@ namespace Sofa.Tests
             {
                 writer.WriteLine("INFO;Downloading");
                 writer.WriteLine("INFO:Installing");
+                writer.WriteLine("Connected");
+                writer.WriteLine("INFO;Done at 10:30");
                 writer.WriteLine("AskForConfirmation");
                 writer.WriteLine("EOT_End");
                 return reader.ReadLine() + "," + reader.ReadLine();
@@ -64,7 +66,7 @@ namespace Sofa.Tests
             });
 
             Assert.Equal("AskForConfirmation", word);
-            Assert.Equal("Loading the application ...\nDownloading\nInstalling", view.Data.StringData);
+            Assert.Equal("Loading the application ...\nDownloading\nInstalling\nDone at 10:30", view.Data.StringData);
             Assert.Equal("OK,EOT_End", answer);
         }
 
