@@ -189,7 +189,7 @@ namespace Sofa.Component
                           ControlFullName = cmp.Element("ControlFullName").Value,
                           Label = cmp.Element("Label").Value,
                           UpdateIntervalType = FromStringToUpdateIntervalType(cmp.Element("UpdateIntervalType").Value),
-                          UpdateIntervalValue = Convert.ToDouble(cmp.Element("UpdateIntervalValue").Value),
+                          UpdateIntervalValue = Convert.ToDouble(cmp.Element("UpdateIntervalValue").Value, System.Globalization.CultureInfo.InvariantCulture),
                           UpdateLastTime = Convert.ToDateTime(cmp.Element("UpdateLastTime").Value),
                           ImageURI = cmp.Element("ImageURI").Value,
                           AvalonContentType = cmp.Element("AvalonContentType").Value,

@@ -174,8 +174,8 @@ namespace Sofa.Component
             // Reloads from disk first, so any entry added but not yet saved is discarded.
             LoadData();
             List<MenuItem> _MenuItemFilteredList = new List<MenuItem>();
-            // An empty name returns every item unfiltered. For any other name, each item is looked
-            // up against the loaded components.
+            // A null or empty name returns every item unfiltered. For any other name, each item is
+            // looked up against the loaded components.
             if (!Object.Equals(ContainerName, null) && ContainerName != "")
             {
                 Log.Debug(string.Format("BEGIN: Filtering menu items on value '{0}'.", ContainerName));
@@ -183,7 +183,7 @@ namespace Sofa.Component
 
             foreach (MenuItem menu in MenuItemList)
             {
-                if (ContainerName == "") _MenuItemFilteredList.Add(menu);
+                if (string.IsNullOrEmpty(ContainerName)) _MenuItemFilteredList.Add(menu);
                 else
                 {
                     // Single throws unless exactly one loaded component has the ProductName that
@@ -254,10 +254,10 @@ namespace Sofa.Component
             {
                 if (menu.ApplicationName == productName)
                 {
-                    // This query runs on Remove, so it finds every element with that Id, including
-                    // ones owned by other products.
+                    // This query runs on Remove, so it finds every element with that Id that this
+                    // product owns; another product's item with the same Id stays.
                     IEnumerable<XElement> menuItemToRemove = from XmlMenuItem in m_File.Descendants("MenuItem")
-                                                             where (XmlMenuItem.Attribute("Id").Value == menu.Id)
+                                                             where (XmlMenuItem.Attribute("Id").Value == menu.Id && XmlMenuItem.Element("ApplicationName").Value == productName)
                                                              select XmlMenuItem;
                     try
                     { menuItemToRemove.Remove(); }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -56,6 +57,25 @@ namespace Sofa.Tests
             CmpModelBase reloaded = CmpModelManager.Instance.LoadData().Single();
             Assert.Equal("Renamed", reloaded.Label);
             Assert.Equal(UpdateIntervalType.Month, reloaded.UpdateIntervalType);
+        }
+
+        [Fact]
+        public void AFractionalIntervalReadsBackUnderADecimalCommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                CmpModelBase editor = App("Editor", "Main");
+                editor.UpdateIntervalValue = 1.5;
+                CmpModelManager.Instance.AddComponent(editor);
+
+                Assert.Equal(1.5, CmpModelManager.Instance.LoadData().Single().UpdateIntervalValue);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
