@@ -806,7 +806,7 @@ namespace Sofa.Commons
 
             // The contents are copied first because the DockableContents collection is changed
             // inside the loop below.
-            Helpers.ForEach<DockableContent>(DockingManager.DockableContents, delegate(DockableContent cnt)
+            DockingManager.DockableContents.ForEach(delegate(DockableContent cnt)
             {
                 listOfAllContents.Add(cnt as ManagedContent);
             });

@@ -11,7 +11,7 @@ namespace AvalonDock
         /// Runs the action eagerly on every item in order. An exception from the action stops the
         /// loop.
         /// </summary>
-        public static void ForEachxxx<T>(this IEnumerable<T> collection, Action<T> action)
+        public static void ForEach<T>(this IEnumerable<T> collection, Action<T> action)
         {
             foreach (var item in collection) action(item);
         }
