@@ -29,8 +29,8 @@ namespace Sofa.Commons
                 return false;
             }
 
-            ((UIElement)(object)checkApplicationView).Visibility = Visibility.Visible;
-            Panel.SetZIndex((UIElement)(object)checkApplicationView, 99);
+            ((UIElement)checkApplicationView).Visibility = Visibility.Visible;
+            Panel.SetZIndex((UIElement)checkApplicationView, 99);
 
             // The first Instance access blocks until the launched application connects to the
             // pipe.
@@ -42,7 +42,7 @@ namespace Sofa.Commons
                 IOKCancelUpdate window = checkApplicationView.NewOKCancelUpdate();
                 try
                 {
-                    ((Window)(object)window).Owner = Utils.TryFindParent<Window>((UIElement)(object)checkApplicationView);
+                    ((Window)window).Owner = Utils.TryFindParent<Window>((UIElement)checkApplicationView);
                 }
                 catch { }
 

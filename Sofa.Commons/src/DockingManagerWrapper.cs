@@ -58,17 +58,15 @@ namespace Sofa.Commons
         internal DockingManagerWrapper(ContainerPresenter containerPresenter)
         {
             this.containerPresenter = containerPresenter;
-            ISofaContainer sofaContainer = containerPresenter.sofaContainer;
 
             this.DockingManager = new DockingManager();
-            DockingManager dockingManager_ = this.DockingManager;
 
-            dockingManager_.Loaded += new RoutedEventHandler(this.DockingManagerLoaded);
-            dockingManager_.HorizontalAlignment = HorizontalAlignment.Stretch;
-            dockingManager_.VerticalAlignment = VerticalAlignment.Stretch;
+            DockingManager.Loaded += new RoutedEventHandler(this.DockingManagerLoaded);
+            DockingManager.HorizontalAlignment = HorizontalAlignment.Stretch;
+            DockingManager.VerticalAlignment = VerticalAlignment.Stretch;
             // Each new wrapper replaces this shared reference, so it points at the most recently
             // created manager.
-            PerspectiveManager.DockingManagerInstance = dockingManager_;
+            PerspectiveManager.DockingManagerInstance = DockingManager;
 
         }
 
@@ -78,19 +76,15 @@ namespace Sofa.Commons
             bool docAdded = false;
             string productGroup = "";
 
-            ManagedContentCollection<DockableContent> DockableContents = this.DockingManager.DockableContents;
-
             List<Pane> listOfPanes = FindPanesForHost<Pane>();
-            Pane pane;
             ManagedContent contentOfPane;
 
 
             // trataremos primero de buscar un pane que contenga algún documento que pertenezca al mismo grupo
             if (cmpModel.AvalonPaneGroup != "")
             {
-                foreach (Pane pn in listOfPanes)
+                foreach (Pane pane in listOfPanes)
                 {
-                    pane = pn as Pane;
                     foreach (object pnItem in pane.Items)
                     {
                         contentOfPane = pnItem as ManagedContent;
@@ -115,9 +109,8 @@ namespace Sofa.Commons
             // solo podra alojarse en un pane de tipo dockable
             if (!docAdded)
             {
-                foreach (Pane pn in listOfPanes)
+                foreach (Pane pane in listOfPanes)
                 {
-                    pane = pn as Pane;
                     if (!docAdded)
                     {
                         foreach (object pnItem in pane.Items)
@@ -129,8 +122,6 @@ namespace Sofa.Commons
                             if ((cmpModel.AvalonContentType == "DocumentContent" & pane is DocumentPane) ||
                                 (cmpModel.AvalonContentType == "DockableContent" & pane is DockablePane))
                             {
-                                string prodNameCnt = cmpModel.ProductName;
-
                                 pane.Items.Add(visualControl);
                                 docAdded = true;
 
@@ -169,7 +160,7 @@ namespace Sofa.Commons
                     DockingManager.Content = resizingPanel;
 
 
-                    pane = null;
+                    Pane pane = null;
                     if (cmpModel.AvalonContentType == "DockableContent")
                     {
                         pane = addDockablePaneToResizingPanel(resizingPanel);
@@ -219,15 +210,13 @@ namespace Sofa.Commons
         {
             List<T> list = new List<T>();
 
-            DockingManager dockingManager_ = this.DockingManager;
-
-            if (dockingManager_.Content is Pane)
+            if (DockingManager.Content is Pane)
             {
-                list.Add((T)dockingManager_.Content);
+                list.Add((T)DockingManager.Content);
             }
-            else if (dockingManager_.Content is ResizingPanel)
+            else if (DockingManager.Content is ResizingPanel)
             {
-                this.FindPanes<T>(list, dockingManager_.Content as ResizingPanel);
+                this.FindPanes<T>(list, DockingManager.Content as ResizingPanel);
             }
             return list;
         }
@@ -238,7 +227,7 @@ namespace Sofa.Commons
             {
                 if (child is Pane)
                 {
-                    listOfFoundPanes.Add((T)(object)child);
+                    listOfFoundPanes.Add((T)child);
                 }
                 else if (child is ResizingPanel)
                 {
@@ -580,10 +569,7 @@ namespace Sofa.Commons
             }
 
 
-            DockingManager dockingManager_ = this.DockingManager;
-
-
-            dockingManager_.DeserializationCallback = (s, e_args) =>
+            DockingManager.DeserializationCallback = (s, e_args) =>
             {
                 // Contents with an empty name are left for AvalonDock to handle.
                 if (e_args.Name != "")
@@ -594,7 +580,7 @@ namespace Sofa.Commons
                     {
                         try
                         {
-                            e_args.Content = (ManagedContent)existing.DockableContent;
+                            e_args.Content = existing.DockableContent;
                             if (existing.UserControl != null)
                             {
                                 // A WPF element can have only one logical parent, so the
@@ -603,10 +589,10 @@ namespace Sofa.Commons
                                 DependencyObject dependencyObject = LogicalTreeHelper.GetParent(existing.UserControl);
                                 if (dependencyObject != null)
                                 {
-                                    ((ContentControl)((DockableContent)dependencyObject)).Content = null;
+                                    ((DockableContent)dependencyObject).Content = null;
                                 }
                             }
-                            ((ContentControl)e_args.Content).Content = existing.UserControl;
+                            e_args.Content.Content = existing.UserControl;
 
                             string[] args = e_args.Name.Split(new[] { "___" }, StringSplitOptions.None);
                             // The stored group is kept, while the product and GUID parts are
@@ -642,15 +628,15 @@ namespace Sofa.Commons
 
             // The old contents are removed and emptied so that the deserialization callback can
             // hand their UserControls to the restored contents.
-            existingContents = dockingManager_.DockableContents.ToArray();
+            existingContents = DockingManager.DockableContents.ToArray();
             for (int i = 0; i < existingContents.Length; i++)
             {
-                dockingManager_.DockableContents.Remove(existingContents[i]);
+                DockingManager.DockableContents.Remove(existingContents[i]);
                 existingContents[i].Content = null;
                 existingContents[i] = null;
             }
 
-            var floatingWindows = dockingManager_.FloatingWindows;
+            var floatingWindows = DockingManager.FloatingWindows;
 
 
             for (int i = 0; i < floatingWindows.Length; i++)
@@ -679,14 +665,14 @@ namespace Sofa.Commons
 
                 byte[] bytes = Encoding.ASCII.GetBytes(newPerspectiveXML);
                 MemoryStream stream = new MemoryStream(bytes);
-                dockingManager_.RestoreLayout(stream);
+                DockingManager.RestoreLayout(stream);
             }
             else
             {
                 System.IO.FileStream stream = new System.IO.FileStream(perspectiveFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 try
                 {
-                    dockingManager_.RestoreLayout(stream);
+                    DockingManager.RestoreLayout(stream);
                 }
                 catch (Exception e)
                 {
@@ -792,10 +778,8 @@ namespace Sofa.Commons
 
             // Components that are the selected item of their pane in the current perspective are
             // recorded first, so focus can be given back to them after placeholders are removed.
-            SofaComponent component;
-            foreach (SofaComponent cmp in sofaComponentList)
+            foreach (SofaComponent component in sofaComponentList)
             {
-                component = cmp;
                 if (component.PerspectiveName != null && component.DockableContent != null && component.PerspectiveName == currentPerspective.Name && component.DockableContent.ContainerPane != null && component.DockableContent == component.DockableContent.ContainerPane.SelectedItem)
                 {
                     listOfComponentsToFocusOn.Add(component);
@@ -808,7 +792,7 @@ namespace Sofa.Commons
             // inside the loop below.
             DockingManager.DockableContents.ForEach(delegate(DockableContent cnt)
             {
-                listOfAllContents.Add(cnt as ManagedContent);
+                listOfAllContents.Add(cnt);
             });
 
             foreach (DockableContent cnt in listOfAllContents)
@@ -834,9 +818,8 @@ namespace Sofa.Commons
             }
 
 
-            foreach (SofaComponent cmp in listOfComponentsToFocusOn)
+            foreach (SofaComponent component in listOfComponentsToFocusOn)
             {
-                component = cmp;
                 component.Focus();
             }
         }
@@ -901,18 +884,15 @@ namespace Sofa.Commons
             bool ok = true;
 
             List<SofaComponent> listOfAllComponents = new List<SofaComponent>();
-            SofaComponent sofaComponent;
             foreach (SofaComponent cmp in sofaComponentList)
             {
-                sofaComponent = cmp;
-                listOfAllComponents.Add(sofaComponent);
+                listOfAllComponents.Add(cmp);
             }
 
             // Iterates a copy so that sofaComponentList may change while components close. Closing
             // stops at the first refusal and leaves the rest open.
-            foreach (SofaComponent slfC in listOfAllComponents)
+            foreach (SofaComponent sofaComponent in listOfAllComponents)
             {
-                sofaComponent = slfC;
                 // Forced to true so that no component is left open only because it is marked not
                 // closeable.
                 sofaComponent.DockableContent.IsCloseable = true;

@@ -132,7 +132,7 @@ namespace Sofa.Commons
             {
                 try
                 {
-                    ((Window)(object)window).Owner = Utils.TryFindParent<Window>((UIElement)(object)checkApplicationView);
+                    ((Window)window).Owner = Utils.TryFindParent<Window>((UIElement)checkApplicationView);
                 }
                 catch { }
             }
