@@ -342,10 +342,10 @@ namespace Sofa.Commons
                     success = containerPresenter.sofaContainer.CheckUpdateForApplication(cmpModel);
                     Log.Info(String.Format("END: Check for updates for application '{0}'.", productName));
                     Sofa.Component.CmpModelManager.Instance.LoadData();
-                    CmpModelBase differentProduct = Sofa.Component.CmpModelManager.Instance.tmpCmpList.Find(c => c.ProductName == Helpers.cleanUpString(productName));
-                    if (differentProduct != null)
+                    CmpModelBase reloadedProduct = Sofa.Component.CmpModelManager.Instance.tmpCmpList.Find(c => c.ProductName == Helpers.cleanUpString(productName));
+                    if (reloadedProduct != null)
                     {
-                        cmpModel.LoadDataFromCmpModel(differentProduct);
+                        cmpModel.LoadDataFromCmpModel(reloadedProduct);
                         Log.Debug(String.Format("Reloaded application '{0}' after update.", productName));
                     }
                     else
@@ -981,14 +981,14 @@ namespace Sofa.Commons
 
         internal void CheckHandShakeforNewlyOpenedApp(string targetProductName)
         {
-            List<string> pendingHandshakedGuids = new List<string>();
-            foreach (string guid in pendingHandShakeRequests)
-                pendingHandshakedGuids.Add(guid);
+            List<string> pendingRequests = new List<string>();
+            foreach (string reqHandShake in pendingHandShakeRequests)
+                pendingRequests.Add(reqHandShake);
             
-            foreach (string guid in pendingHandshakedGuids)
+            foreach (string reqHandShake in pendingRequests)
             {
 
-            string[] pendParams = guid.Split(new char[] { '|' });
+            string[] pendParams = reqHandShake.Split(new char[] { '|' });
             // Field 2 is the target product; only requests for the product just opened are
             // retried, and those that succeed leave the queue.
             if (pendParams[2] == targetProductName) 
@@ -996,7 +996,7 @@ namespace Sofa.Commons
                     bool res = AddHandShake(pendParams[0], pendParams[1], pendParams[2], string.Equals(pendParams[3], "true", StringComparison.OrdinalIgnoreCase));
                     if (res)
                     {
-                        pendingHandShakeRequests.Remove(guid);
+                        pendingHandShakeRequests.Remove(reqHandShake);
                     }
                 }
             }

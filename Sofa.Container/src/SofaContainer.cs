@@ -171,10 +171,10 @@ namespace Sofa.Container
         public void CloseCheckApplication()
         {
             // Hide the view with animation
-            var bus = checkApplicationView.HideRunAppAndLog;
+            var storyboard = checkApplicationView.HideRunAppAndLog;
             // If the storyboard is not found, nothing is animated and the view stays as it is.
-            if (bus != null)
-                checkApplicationView.BeginStoryboard(bus);            
+            if (storyboard != null)
+                checkApplicationView.BeginStoryboard(storyboard);            
         }
 
         // The check view is a visual child beside the content: counted and arranged over it.
